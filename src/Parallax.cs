@@ -1,0 +1,25 @@
+using UnityEngine;
+
+public class Parallax : MonoBehaviour
+{
+
+    private const float PARALLAX_FACTOR = 1.0f;
+    [Range(-1f, 1f)]public float Depth;
+    public Camera CameraFollow;
+    private Vector2 lastCamPos;
+    private Vector2 camPos;
+
+    // Update is called once per frame
+    void LateUpdate()
+    {
+        // camPos starts at zero, so the first frame moves by the camera's whole position.
+        lastCamPos = camPos;
+        camPos = CameraFollow.gameObject.transform.position;
+        Vector3 offset = (Vector3)(camPos - lastCamPos);
+        // Vertical motion is halved; a negative Depth moves against the camera.
+        offset.y *= 0.5f;
+        offset.z = 0;
+
+        this.transform.position = this.transform.position + (offset * PARALLAX_FACTOR * Depth);
+    }
+}
