@@ -125,7 +125,7 @@ public class Chain : MonoBehaviour
             GameObject go = Instantiate(player.SwordHits[3], c.transform.position, Quaternion.identity);
             go.transform.localScale = new Vector3(player.FaceDir, 1, 1);
             AudioManager.PlaySound(PUNCH_HIT_SOUND.GetRandom(), c.transform.position, 1, true);
-            player.GameStateManager.ComboHit(0.1f, isDash ? AttackType.AirChain : AttackType.GroundChain);
+            player.GameStateManager.ComboHit(0.1f, isDash ? AttackType.ChainDash : AttackType.ChainPull);
             c.GetComponent<Enemy>().Damage(Vector2.zero, 5);
         });
     }

@@ -7,8 +7,8 @@ public static class Constants {
 	public const float TILE_SIZE = 0.64f;
 	public const string WORLD_TAG = "World";
 	/// <summary>
-	/// Backslash separators follow Windows paths; it is read at runtime by Directory.GetFiles.
+	/// Forward slashes work as path separators everywhere; it is read at runtime by Directory.GetFiles.
 	/// </summary>
-	public const string SCENE_BASE_PATH = "Assets\\Scenes\\Levels";
+	public const string SCENE_BASE_PATH = "Assets/Scenes/Levels";
 	public const string RESOURCES_LEVELS_PATH = "Levels";
 }

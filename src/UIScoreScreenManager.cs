@@ -15,7 +15,7 @@ public class UIScoreScreenManager : MonoBehaviour {
         CurrentScore.text = PersistentData.ScoredPoints.ToString();
         // Local mode waits for a typed name. Otherwise the score is pushed at once under the
         // current user, and the table refreshes when the push completes.
-        if (CurrentScoreAPI.Instance.CurrentMode == CurrentScoreAPI.ScoreMode.Local) {
+        if (CurrentScoreAPI.Instance.CurrentMode == ScoreAPIMode.Guest) {
             this.NameInput.isSelected = true;
             UpdateScoreTable();
         } else {
