@@ -147,15 +147,12 @@ namespace UnityEngine {
 				methods[(type, name)] = m;
 			}
 			if (m == null) return;
-			object[] args = null;
-			if (m.GetParameters().Length == 1) {
-				Type p = m.GetParameters()[0].ParameterType;
-				args = new[] { value == null || p.IsInstanceOfType(value) ? value : Convert.ChangeType(value, p) };
-			}
 			try {
-				m.Invoke(b, args);
-			} catch (TargetInvocationException e) {
-				Report(b, name, e.InnerException);
+				ParameterInfo[] ps = m.GetParameters();
+				Type p = ps.Length == 1 ? ps[0].ParameterType : null;
+				m.Invoke(b, p == null ? null : new[] { value == null || p.IsInstanceOfType(value) ? value : Convert.ChangeType(value, p) });
+			} catch (Exception e) {
+				Report(b, name, e is TargetInvocationException t ? t.InnerException : e);
 			}
 		}
 

@@ -34,6 +34,7 @@ namespace UnityEngine {
 		public Transform parent {
 			get => parentT;
 			set {
+				if (ReferenceEquals(value, parentT)) return;
 				Vector3 p = position, s = lossyScale;
 				Quaternion r = rotation;
 				parentT?.children.Remove(this);
