@@ -25,6 +25,19 @@ namespace UnityEngine
 
 		internal abstract Shape Shape();
 
+		[NonSerialized] long stamp = -1;
+		[NonSerialized] Shape cached;
+
+		// The world shape for queries, worked out once per frame and physics step.
+		internal Shape QueryShape()
+		{
+			if (stamp != Physics2D.stamp + Time.frameCount * 64L) {
+				stamp = Physics2D.stamp + Time.frameCount * 64L;
+				cached = Shape();
+			}
+			return cached;
+		}
+
 		internal Vector2 WorldCenter(out Vector2 _scale)
 		{
 			Vector3 s = transform.lossyScale;
@@ -148,8 +161,11 @@ namespace UnityEngine
 			return list;
 		}
 
+		internal static long stamp;
+
 		internal static void Simulate(float _dt)
 		{
+			stamp = (stamp + 1) % 64;
 			Rigidbody2D.all.RemoveAll(b => !b);
 			Collider2D.all.RemoveAll(c => !c);
 			var bodies = new Dictionary<GameObject, Rigidbody2D>();
@@ -332,7 +348,7 @@ namespace UnityEngine
 		{
 			Shape q = new Shape { c = _point, h = new Vector2(_radius, _radius), r = _radius, circle = true };
 			foreach (Collider2D c in Collider2D.all) {
-				if ((_mask & (1 << c.gameObject.layer)) != 0 && c.Live && Overlaps(q, c.Shape())) yield return c;
+				if ((_mask & (1 << c.gameObject.layer)) != 0 && c.Live && Overlaps(q, c.QueryShape())) yield return c;
 			}
 		}
 
@@ -352,7 +368,7 @@ namespace UnityEngine
 		{
 			var hits = new List<RaycastHit2D>();
 			foreach (Collider2D c in LiveColliders(_mask)) {
-				Shape s = c.Shape();
+				Shape s = c.QueryShape();
 				float t0 = 0f, t1 = _length;
 				if (s.circle) {
 					Vector2 m = _o - s.c;
