@@ -12,9 +12,6 @@ public class AttackTests
 	{
 		p = Play.Game();
 		gs = p.GameStateManager;
-		// Disabling leaves the spawner's wave coroutine running; removing it keeps the field empty.
-		Object.Destroy(Object.FindObjectOfType<WaveSpawner>());
-		Play.Frames(1);
 	}
 
 	/// <summary>A lone zombie _x in front of the player, too tough to die.</summary>

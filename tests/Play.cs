@@ -35,13 +35,15 @@ public static class Play
 		Out.GetStringBuilder().Clear();
 	}
 
-	/// <summary>Menu, Start clicked, the level built and the player standing on it.</summary>
+	/// <summary>Menu, Start clicked, the level built and the player standing on it; without waves unless asked.</summary>
 	public static Player Game(bool _waves = false)
 	{
 		Menu();
 		Click("Start");
 		Frames(60);
-		Object.FindObjectOfType<WaveSpawner>().enabled = _waves;
+		// Disabling the spawner would leave its first wave coroutine running.
+		if (!_waves) Object.Destroy(Object.FindObjectOfType<WaveSpawner>());
+		Frames(1);
 		return Object.FindObjectOfType<Player>();
 	}
 

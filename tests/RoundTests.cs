@@ -7,13 +7,9 @@ using Object = UnityEngine.Object;
 
 public class RoundTests
 {
-	/// <summary>Play.Game, with the spawner gone: disabling it leaves its first-wave coroutine running.</summary>
 	static GameStateManager Game()
 	{
-		Play.Game();
-		Object.Destroy(Object.FindObjectOfType<WaveSpawner>());
-		Play.Frames(1);
-		return Object.FindObjectOfType<GameStateManager>();
+		return Play.Game().GameStateManager;
 	}
 
 	/// <summary>Zombies at these distances in front of the player (it faces left) that neither walk off nor die.</summary>
