@@ -21,10 +21,10 @@ public class Prefabs
 		Object.DontDestroyOnLoad(Root);
 
 		GameObject puff = Effect("DeathPuff", 0.4f), cloud = Effect("Cloud", 0.3f);
-		Zombie = Enemy<Zombie, ZombieAnimController>("Zombie", 1.2f, 200, 10, puff, null);
-		Ninja = Enemy<Ninja, NinjaAnimController>("Ninja", 3f, 150, 20, puff, Clip(0.6f, Event(0.3f, "OnAttack"), Event(0.6f, "OnAttackFinished")));
+		Zombie = Enemy<Zombie, ZombieAnimController>("Zombie", 1f, 1.2f, 200, 10, puff, null);
+		Ninja = Enemy<Ninja, NinjaAnimController>("Ninja", 1f, 3f, 150, 20, puff, Clip(0.6f, Event(0.3f, "OnAttack"), Event(0.6f, "OnAttackFinished")));
 		Ninja.GetComponent<Ninja>().CloudPrefab = cloud;
-		Raptor = Enemy<Raptor, RaptorAnimController>("Raptor", 3.5f, 250, 30, puff, Clip(1.2f, Event(0.4f, "OnAttack"), Event(1.2f, "OnAttackFinished")));
+		Raptor = Enemy<Raptor, RaptorAnimController>("Raptor", 2f, 3.5f, 250, 30, puff, Clip(1.2f, Event(0.4f, "OnAttack"), Event(1.2f, "OnAttackFinished")));
 
 		PunchHit = Effect("PunchHit", 0.2f);
 		SwordHits = new[] { Effect("SwordHitDown", 0.2f), Effect("SwordHitUp", 0.2f), Effect("SwordHitForward", 0.2f), Effect("SwordHitForward2", 0.2f) };
@@ -142,6 +142,7 @@ public class Prefabs
 		Box(obj, _w, _h);
 		Rigidbody2D body = obj.AddComponent<Rigidbody2D>();
 		body.mass = _mass;
+		body.gravityScale = 3f;
 		EntityPhysics physics = obj.AddComponent<EntityPhysics>();
 		physics.MaxHorizontalSpeed = _maxSpeed;
 		physics.Feet = Host.Child(obj, "Feet", new Vector3(0, -_h / 2)).AddComponent<EntityFeet>();
@@ -151,11 +152,11 @@ public class Prefabs
 		return obj;
 	}
 
-	GameObject Enemy<TEnemy, TAnim>(string _name, float _maxSpeed, float _life, int _score, GameObject _puff, AnimationClip _attack)
+	GameObject Enemy<TEnemy, TAnim>(string _name, float _mass, float _maxSpeed, float _life, int _score, GameObject _puff, AnimationClip _attack)
 		where TEnemy : Enemy where TAnim : EnemyAnimController
 	{
 		GameObject sprite;
-		GameObject obj = Body(Prefab(_name), EnemyBody, 0.6f, 1.2f, 1f, _maxSpeed, out sprite);
+		GameObject obj = Body(Prefab(_name), EnemyBody, 0.6f, 1.2f, _mass, _maxSpeed, out sprite);
 		if (_attack != null) sprite.GetComponent<Animator>().States.Add(new AnimatorState { Clip = _attack, Trigger = "attack" });
 		TEnemy enemy = obj.AddComponent<TEnemy>();
 		enemy.physics = obj.GetComponent<EntityPhysics>();

@@ -61,9 +61,8 @@ public static class Scenes
 		state.RoundTime = 60f;
 
 		GameObject sprite;
-		GameObject playerObj = Prefabs.Body(Host.Root("Player", default(Vector3), false), Prefabs.PlayerBody, 0.6f, 1.2f, 22f, 4f, out sprite);
+		GameObject playerObj = Prefabs.Body(Host.Root("Player", default(Vector3), false), Prefabs.PlayerBody, 0.6f, 1.6f, 22f, 4f, out sprite);
 		playerObj.tag = "Player";
-		playerObj.GetComponent<Rigidbody2D>().gravityScale = 3f;
 		PlayerAnimController anim = sprite.AddComponent<PlayerAnimController>();
 		anim.player = playerObj.GetComponent<EntityPhysics>();
 		anim.playerFeet = anim.player.Feet;
