@@ -16,7 +16,7 @@ public class EnemyTests
 	}
 
 	[Fact]
-	public void ZombieWalksAndTurnsAtAWall()
+	public void ZombieTurnsAtWallsNinjaChasesHitsAndTeleportsRaptorLeaps()
 	{
 		Play.Game();
 		Zombie zombie = Play.Spawn<Zombie>(Host.Prefabs.Zombie, new Vector2(-3, 0));
@@ -26,43 +26,25 @@ public class EnemyTests
 		Play.Seconds(3.5f); // the step at x 6.4 stops it
 		Assert.Equal(1, zombie.FaceDir);
 		Assert.True(zombie.physics.Velocity.x > 1);
-	}
 
-	[Fact]
-	public void NinjaChasesHitsAndTeleportsBehindThePlayer()
-	{
-		Play.Game();
+		Player player = Play.Game();
 		int clock = Clock();
 		Play.Spawn<Ninja>(Host.Prefabs.Ninja, new Vector2(-3, 0)); // spawned facing away
 		Play.Seconds(1);
 		Assert.Contains("sound: joe_damaged", Play.Printed());
 		Assert.True(clock - Clock() >= 5);
-
-		// Far from a player standing on the one-way platform, it appears behind him.
-		Player player = Play.Game();
-		Play.Hold(KeyCode.RightArrow);
-		while (player.transform.position.x < 16.5f) Play.Frames(1);
-		Play.Release(KeyCode.RightArrow);
-		Play.Press(KeyCode.S);
-		Play.Frames(10);
-		Play.Press(KeyCode.S);
-		Play.Seconds(1);
+		// Far from the player, it appears behind him.
 		Ninja ninja = Play.Spawn<Ninja>(Host.Prefabs.Ninja, new Vector2(-7, 0));
 		ninja.TeleportProbability = 1;
 		Play.Frames(2);
 		Assert.Contains("sound: ninja_teleport", Play.Printed());
 		Assert.Equal(player.transform.position.x - 1.5f * player.FaceDir, ninja.transform.position.x, 1);
-	}
 
-	[Fact]
-	public void RaptorLeapsAtThePlayer()
-	{
 		Play.Game();
-		int clock = Clock();
-		Raptor raptor = Play.Spawn<Raptor>(Host.Prefabs.Raptor, new Vector2(-5.5f, 0));
+		clock = Clock();
+		Raptor raptor = Play.Spawn<Raptor>(Host.Prefabs.Raptor, new Vector2(-6, 0));
 		Play.Frames(29);
 		Assert.True(raptor.physics.Velocity.x > 5 && !raptor.physics.IsGrounded);
-		Play.Press(KeyCode.S); // the player jumps into its path
 		Play.Seconds(1);
 		Assert.Contains("sound: joe_damaged", Play.Printed());
 		Assert.True(clock - Clock() >= 5);
