@@ -79,20 +79,15 @@ public static class Play
 		return enemy;
 	}
 
-	public static T Get<T>(object _obj, string _field)
-	{
-		for (Type t = _obj.GetType(); t != null; t = t.BaseType) {
-			FieldInfo f = t.GetField(_field, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
-			if (f != null) return (T)f.GetValue(_obj);
-		}
-		throw new MissingFieldException(_field);
-	}
+	public static T Get<T>(object _obj, string _field) { return (T)Field(_obj, _field).GetValue(_obj); }
+	public static void Set(object _obj, string _field, object _value) { Field(_obj, _field).SetValue(_obj, _value); }
 
-	public static void Set(object _obj, string _field, object _value)
+	/// <summary>A field of the object's class or a base class, private or public.</summary>
+	static FieldInfo Field(object _obj, string _field)
 	{
 		for (Type t = _obj.GetType(); t != null; t = t.BaseType) {
 			FieldInfo f = t.GetField(_field, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
-			if (f != null) { f.SetValue(_obj, _value); return; }
+			if (f != null) return f;
 		}
 		throw new MissingFieldException(_field);
 	}

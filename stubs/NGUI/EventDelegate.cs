@@ -1,4 +1,4 @@
-// Stand-in for NGUI's EventDelegate: a callback given as an action or as a script's method by name.
+// Stand-in for NGUI's EventDelegate: a callback given as a script's method by name.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -9,21 +9,13 @@ public class EventDelegate {
 	public MonoBehaviour target;
 	public string methodName;
 
-	private Action action;
-
-	public EventDelegate (Action _action) {
-		action = _action;
-	}
-
 	public EventDelegate (MonoBehaviour _target, string _methodName) {
 		target = _target;
 		methodName = _methodName;
 	}
 
 	public void Execute () {
-		if (action != null) {
-			action();
-		} else if (target) {
+		if (target) {
 			BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 			target.GetType().GetMethod(methodName, flags, null, Type.EmptyTypes, null).Invoke(target, null);
 		}

@@ -77,10 +77,7 @@ namespace UnityEngine {
 
 		// Destroys every object at once (no messages) and sets the engine back to its start; layer names and SceneLoaded handlers stay.
 		public static void Reset() {
-			foreach (GameObject g in objects) {
-				g.dead = true;
-				foreach (Component c in g.components) c.dead = true;
-			}
+			objects.ForEach(Kill);
 			objects.Clear();
 			behaviours.Clear();
 			pendingDestroy.Clear();
@@ -121,15 +118,18 @@ namespace UnityEngine {
 						if (c is MonoBehaviour b && b.awoken) Send(b, "OnDestroy", null);
 				g.transform.parentT?.children.Remove(g.transform);
 				g.transform.parentT = null;
-				foreach (GameObject each in all) {
-					each.dead = true;
-					foreach (Component c in each.components) c.dead = true;
-				}
+				all.ForEach(Kill);
 			} else if (o is Component c) {
 				if (c is MonoBehaviour b && b.awoken) Send(b, "OnDestroy", null);
 				c.dead = true;
 				c.gameObject.components.Remove(c);
 			} else o.dead = true;
+		}
+
+		// Marks the object and its components destroyed.
+		static void Kill(GameObject g) {
+			g.dead = true;
+			foreach (Component c in g.components) c.dead = true;
 		}
 
 		static void Collect(GameObject g, List<GameObject> all) {

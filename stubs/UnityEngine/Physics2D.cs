@@ -31,8 +31,8 @@ namespace UnityEngine
 		// The world shape for queries, worked out once per frame and physics step.
 		internal Shape QueryShape()
 		{
-			if (stamp != Physics2D.stamp + Time.frameCount * 64L) {
-				stamp = Physics2D.stamp + Time.frameCount * 64L;
+			if (stamp != Physics2D.Stamp) {
+				stamp = Physics2D.Stamp;
 				cached = Shape();
 			}
 			return cached;
@@ -161,7 +161,10 @@ namespace UnityEngine
 			return list;
 		}
 
-		internal static long stamp;
+		static long stamp;
+
+		// Changes with every frame and every physics step.
+		internal static long Stamp { get { return stamp + Time.frameCount * 64L; } }
 
 		internal static void Simulate(float _dt)
 		{
