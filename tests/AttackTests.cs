@@ -114,12 +114,15 @@ public class AttackTests
 		Assert.Contains("sound: dual_shot_01", Play.Printed());
 		Play.Seconds(1.2f);
 
-		// Missile: W.
-		z = Near(3f);
+		// Missile: W, spawned on an enemy at the muzzle; its hit sound comes after the shake and flash.
+		z = Near(1f);
+		Play.Frames(1); // so that a fixed step runs in the frame after the missile spawns
 		Play.Press(KeyCode.W);
 		Play.Frames(20);
 		Assert.True(Hurt(z) > 0);
-		Assert.Contains("sound: missile_fire", Play.Printed());
+		s = Play.Printed();
+		Assert.Contains("sound: missile_fire", s);
+		Assert.Contains("sound: punch_contact_secondary", s);
 		Play.Seconds(1);
 
 		// Shotgun: A held + W, paid from the special meter.

@@ -34,16 +34,13 @@ namespace UnityEngine {
 			fixedTime += Time.frameTime * Time.timeScale;
 			while (fixedTime >= Time.fixedDeltaTime - 1e-6) {
 				fixedTime -= Time.fixedDeltaTime;
+				StartPending();
 				Time.inFixedStep = true;
-				Each("FixedUpdate", false);
+				Each("FixedUpdate", true);
 				Physics2D.Simulate(Time.fixedDeltaTime);
 				Time.inFixedStep = false;
 			}
-			foreach (MonoBehaviour b in behaviours.ToArray())
-				if (!b.started && Live(b)) {
-					b.started = true;
-					Send(b, "Start", null);
-				}
+			StartPending();
 			Each("Update", true);
 			Routine.RunAll();
 			Animator.UpdateAll();
@@ -66,6 +63,14 @@ namespace UnityEngine {
 			}
 			objects.RemoveAll(g => g.dead);
 			behaviours.RemoveAll(b => b.dead);
+		}
+
+		static void StartPending() {
+			foreach (MonoBehaviour b in behaviours.ToArray())
+				if (!b.started && Live(b)) {
+					b.started = true;
+					Send(b, "Start", null);
+				}
 		}
 
 		static bool Live(MonoBehaviour b) => b && b.enabled && b.gameObject.activeInHierarchy;
