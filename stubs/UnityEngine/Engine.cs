@@ -36,15 +36,15 @@ namespace UnityEngine {
 				fixedTime -= Time.fixedDeltaTime;
 				StartPending();
 				Time.inFixedStep = true;
-				Each("FixedUpdate", true);
+				Each("FixedUpdate");
 				Physics2D.Simulate(Time.fixedDeltaTime);
 				Time.inFixedStep = false;
 			}
 			StartPending();
-			Each("Update", true);
+			Each("Update");
 			Routine.RunAll();
 			Animator.UpdateAll();
-			Each("LateUpdate", true);
+			Each("LateUpdate");
 			while (pendingDestroy.Count > 0) {
 				Object o = pendingDestroy[0];
 				pendingDestroy.RemoveAt(0);
@@ -75,9 +75,9 @@ namespace UnityEngine {
 
 		static bool Live(MonoBehaviour b) => b && b.enabled && b.gameObject.activeInHierarchy;
 
-		static void Each(string method, bool startedOnly) {
+		static void Each(string method) {
 			foreach (MonoBehaviour b in behaviours.ToArray())
-				if ((b.started || !startedOnly) && Live(b)) Send(b, method, null);
+				if (b.started && Live(b)) Send(b, method, null);
 		}
 
 		// Destroys every object at once (no messages) and sets the engine back to its start; layer names and SceneLoaded handlers stay.
