@@ -46,6 +46,10 @@ public class Enemy : MonoBehaviour {
 	}
 	
 	public bool Damage (Vector2 _dir, float _damage, Vector2 _damageDir, float _knockbackTime = 0.1f) {
+		// Already dead and waiting for the deferred Destroy: a second hit must not die again.
+		if (life <= 0) {
+			return false;
+		}
 		
 		physics.Knockback(_dir, _knockbackTime);
 		
@@ -133,6 +137,7 @@ public class Enemy : MonoBehaviour {
 			}
 			if (floatTime <= 0f || physics.IsGrounded) {
 				floatTime = 0f;
+				floatAmount = 0f;
 			}
 		}
 		

@@ -104,7 +104,7 @@ public class EnemyTests
 	}
 
 	[Fact]
-	public void DamageTurnsPicksTheReactionAndScalesLife()
+	public void DamageTurnsPicksTheReactionScalesLifeKillsOnceAndFloats()
 	{
 		Play.Game();
 		Zombie zombie = Play.Spawn<Zombie>(Host.Prefabs.Zombie, new Vector2(-3, 0));
@@ -127,5 +127,20 @@ public class EnemyTests
 		Play.Frames(1);
 		Assert.False(zombie.Damage(Vector2.zero, 100, Vector2.up));
 		Assert.Equal(life - 110, Play.Get<float>(zombie, "life"), 3);
+
+		// A float ends on landing; a later, weaker float uses its own amount.
+		zombie.GiveFloat(55, 1);
+		Play.Frames(2);
+		zombie.GiveFloat(50, 1);
+		zombie.Damage(Vector2.up * 10, 0, Vector2.up);
+		for (int i = 0; i < 60 && zombie.physics.VerticalMoveAmount == 0; i++) Play.Frames(1);
+		Assert.Equal(50, zombie.physics.VerticalMoveAmount);
+
+		// Two killing hits in one frame: one body, one score.
+		Play.Set(zombie, "life", 1f);
+		zombie.Damage(Vector2.zero, 5, Vector2.up);
+		zombie.Damage(Vector2.zero, 5, Vector2.up);
+		Play.Frames(1);
+		Assert.Equal(1, Play.Count<DeadBodyController>());
 	}
 }
