@@ -58,9 +58,9 @@ public class StompAttack : Attack
 		player.HitEnemies(Physics2D.OverlapCircleAll(position, 3f), false, HitStompAir);
 
 		RaycastHit2D stompHit = Physics2D.Raycast(position, -Vector2.up, float.PositiveInfinity, (1 << LayerMask.NameToLayer("Level")) | (1 << LayerMask.NameToLayer("OneWay")));
-		// The ray hits only Level and OneWay layers; with no hit, point is zero and the player
-		// lands near the origin.
-		player.transform.position = stompHit.point + Vector2.up * 0.65f;
+		// The ray hits only Level and OneWay layers; with no hit the player stays where it is.
+		if (stompHit)
+			player.transform.position = stompHit.point + Vector2.up * 0.65f;
 
 		animController.TriggerStomp();
 		

@@ -90,6 +90,16 @@ public class AttackTests
 		Assert.InRange(p.transform.position.y, floor - 0.1f, floor + 0.1f);
 		Assert.True(z.physics.Velocity.y > 5f);
 		Assert.Contains("sound: stomp", Play.Printed());
+
+		// Past the level's end there is no floor below: the stomp leaves the player where it is.
+		Play.Seconds(1);
+		p.transform.position = new Vector3(140, 10);
+		Play.Frames(1);
+		Play.Hold(KeyCode.DownArrow);
+		Play.Press(KeyCode.S);
+		Play.Release(KeyCode.DownArrow);
+		Assert.Contains("sound: stomp", Play.Printed());
+		Assert.True(p.transform.position.x > 139);
 	}
 
 	[Fact]
