@@ -10,7 +10,9 @@ public class Tile : MonoBehaviour {
 	}
 	
 	private void OnDestroy () {
-		world.RemoveTile(gameObject);
+		if (world) {
+			world.RemoveTile(gameObject);
+		}
 	}
 	
 	public void MakeCollidable () {
@@ -24,7 +26,7 @@ public class Tile : MonoBehaviour {
 		// World is missing.
 		if (transform.parent == null || world == null || transform.parent.tag != "World") {
 			GameObject parent = null;
-			if (transform.parent == null) {
+			if (transform.parent == null || transform.parent.tag != "World") {
 				parent = GameObject.FindGameObjectWithTag("World");
 			} else {
 				parent = transform.parent.gameObject;

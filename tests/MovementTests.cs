@@ -19,6 +19,15 @@ public class MovementTests
 		Assert.True(p.physics.IsGrounded);
 		Assert.Equal(worlds[1].Left.x, p.transform.position.x, 1);
 		Assert.Equal(worlds[1].Left.y, p.physics.Feet.transform.position.y, 1);
+
+		// In a segment alone, a tile put under an untagged group is moved under the segment's World.
+		Application.LoadLevel(segments[0]);
+		Play.Frames(1);
+		GameObject tile = new GameObject("Tile");
+		tile.transform.parent = new GameObject("Group").transform;
+		tile.AddComponent<Tile>();
+		Play.Frames(1);
+		Assert.Same(GameObject.FindGameObjectWithTag("World").transform, tile.transform.parent);
 	}
 
 	[Fact]
