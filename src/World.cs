@@ -4,6 +4,7 @@ using System.Collections.Generic;
 [ExecuteInEditMode]
 public class World : MonoBehaviour {
 	// PUBLIC FIELDS
+	[field: SerializeField]
 	public int Width { get; private set; }
 	/// <summary>
 	/// Edge points in world space, from tile bounds worked out in the editor and the edge heights.
@@ -16,7 +17,9 @@ public class World : MonoBehaviour {
 	public int Difficulty;
 
 	// PRIVATE & HIDDEN FIELDS
+	[SerializeField]
 	private float maxX;
+	[SerializeField]
 	private float minX;
 	private List<GameObject> tiles = new List<GameObject>();
 

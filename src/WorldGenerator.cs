@@ -39,10 +39,10 @@ public class WorldGenerator : MonoBehaviour {
 
 			WorldData data = randomSegment.Value;
 
-			// Takes the last tagged World as the segment just loaded, which depends on the order
-			// FindGameObjectsWithTag returns.
+			// Takes the tagged World not yet in activeWorlds as the segment just loaded, whatever the
+			// order FindGameObjectsWithTag returns.
 			GameObject[] worlds = GameObject.FindGameObjectsWithTag("World");
-			World newAdded = worlds[worlds.Length - 1].GetComponent<World>();
+			World newAdded = worlds.Select(w => w.GetComponent<World>()).Last(w => w && !activeWorlds.Contains(w));
 			if (activeWorlds.Count > 0) {
 				// Shifts the new segment so its left edge meets the previous right edge; Position
 				// is also set so World.Update keeps it there.
