@@ -82,7 +82,7 @@ public class Bullet : MonoBehaviour {
         bool hitEnemy = false;
         foreach (Collider2D other in _colliders) {
             Enemy enemy = other.GetComponent<Enemy>();
-            if (enemy) {
+            if (enemy && (MaxEnemyHitCount == 0 || hitEnemies < MaxEnemyHitCount)) {
                 _hitFunc(enemy);
                 hitEnemy = true;
             }

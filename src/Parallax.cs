@@ -9,10 +9,14 @@ public class Parallax : MonoBehaviour
     private Vector2 lastCamPos;
     private Vector2 camPos;
 
+    void Start()
+    {
+        camPos = CameraFollow.gameObject.transform.position;
+    }
+
     // Update is called once per frame
     void LateUpdate()
     {
-        // camPos starts at zero, so the first frame moves by the camera's whole position.
         lastCamPos = camPos;
         camPos = CameraFollow.gameObject.transform.position;
         Vector3 offset = (Vector3)(camPos - lastCamPos);

@@ -21,7 +21,7 @@ public class TileSnap : MonoBehaviour {
 		
 		Vector3 finalPos = new Vector2(newX, newY) * 0.64f;
 		if ((finalPos - transform.localPosition).magnitude > 0.001f) {
-			transform.position = finalPos;
+			transform.localPosition = finalPos;
 		}
 	}
 }

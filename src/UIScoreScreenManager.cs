@@ -44,6 +44,9 @@ public class UIScoreScreenManager : MonoBehaviour {
         }
 
         CurrentScoreAPI.Instance.PushNewScore(new ScoreInfo(NameLabel.text, PersistentData.ScoredPoints), _s => UpdateScoreTable());
+        // The score is pushed once; the name can't be entered again.
+        this.NameInput.gameObject.SetActive(false);
+        this.AddButton.gameObject.SetActive(false);
     }
 
     // Update the score table and highlight last user score, if there is one

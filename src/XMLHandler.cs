@@ -18,11 +18,8 @@ public static class XMLHandler
 				using (GZipStream gzipStream = new GZipStream(File.OpenWrite(filename), CompressionMode.Compress))
 					serializer.Serialize(gzipStream,data);
 			else
-			{
-				Stream stream = File.OpenWrite(filename);
-				serializer.Serialize(stream,data);
-				stream.Close();
-			}
+				using (Stream stream = File.OpenWrite(filename))
+					serializer.Serialize(stream,data);
 		}
 		catch(System.Exception e) {
 			// Failures are only logged; the caller gets no signal.
