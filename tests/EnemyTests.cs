@@ -136,7 +136,7 @@ public class EnemyTests
 		for (int i = 0; i < 60 && zombie.physics.VerticalMoveAmount == 0; i++) Play.Frames(1);
 		Assert.Equal(50, zombie.physics.VerticalMoveAmount);
 
-		// Two killing hits in one frame: one body, one score.
+		// Two killing hits in one frame leave one body.
 		Play.Set(zombie, "life", 1f);
 		zombie.Damage(Vector2.zero, 5, Vector2.up);
 		zombie.Damage(Vector2.zero, 5, Vector2.up);
