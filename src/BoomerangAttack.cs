@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 public class BoomerangAttack : Attack {
 
-    private static readonly List<string> BOOMERANG_TRHOW_SOUNDS = new List<string> {
+    private static readonly List<string> BOOMERANG_THROW_SOUNDS = new List<string> {
         "punch_woosh_01",
         "punch_woosh_02",
         "punch_woosh_03"
@@ -26,7 +26,7 @@ public class BoomerangAttack : Attack {
         this.canActivate = true;
         Vector3 handPos = new Vector3(1.50f, -0.1f);
         player.SpawnBullet(handPos, player.BoomerangPrefab);
-        AudioManager.PlaySound(BOOMERANG_TRHOW_SOUNDS.GetRandom(), position);
+        AudioManager.PlaySound(BOOMERANG_THROW_SOUNDS.GetRandom(), position);
         this.player.ResetStand();
         this.player.GiveFloat(100f, 0.8f, false);
         if (!this.physics.IsGrounded) {

@@ -208,7 +208,7 @@ public class Player : MonoBehaviour
   public void AnimateTimeScale(float _duration, float _val)
   {
     stopTimeScaleAnim = false;
-    StartCoroutine(AnimateTimeScaleIternal(_duration, _val));
+    StartCoroutine(AnimateTimeScaleInternal(_duration, _val));
   }
 
   /// <summary>
@@ -246,7 +246,7 @@ public class Player : MonoBehaviour
   /// slowdown, so at 0.25 a 0.004 s frame counts as 0.016 s. While paused at 0, the timer waits and
   /// the scale is left alone.
   /// </summary>
-  private System.Collections.IEnumerator AnimateTimeScaleIternal(float _duration, float _val)
+  private System.Collections.IEnumerator AnimateTimeScaleInternal(float _duration, float _val)
   {
     float timer = _duration;
     while (timer > 0 && !stopTimeScaleAnim)

@@ -18,7 +18,7 @@ public class Raptor : Enemy {
 	
 	private float leapTimer = 0f;
 	
-	private float timeSiceLeapLand;
+	private float timeSinceLeapLand;
 	
 	private bool hasDamagedPlayer;
 	
@@ -85,7 +85,7 @@ public class Raptor : Enemy {
 		base.OnHitSide(_side);
 		
 		// 2 exceeds the 1 s threshold, so a wall contact frees the facing rule at once.
-		timeSiceLeapLand = 2f;
+		timeSinceLeapLand = 2f;
 	}
 	
 	protected override void OnDeath () {
@@ -107,7 +107,7 @@ public class Raptor : Enemy {
 			}
 		}
 		
-		timeSiceLeapLand += Time.deltaTime;
+		timeSinceLeapLand += Time.deltaTime;
 		
 		switch (state) {
 			case State.Standing:
@@ -120,7 +120,7 @@ public class Raptor : Enemy {
 					//Check if the player is close
 					if (PlayerDist() > 7f) {
 						anim.SetFacing(-PlayerDir());
-					} else if (timeSiceLeapLand > 1f) {
+					} else if (timeSinceLeapLand > 1f) {
 						anim.SetFacing(PlayerDir());
 					}
 					
@@ -150,7 +150,7 @@ public class Raptor : Enemy {
 				// A near stop ends the leap at any time, even mid-air.
 				if ((leapTimer <= 0f && physics.IsGrounded) || Mathf.Abs(physics.Velocity.magnitude) < 0.3f) {
 					GoMove();
-					timeSiceLeapLand = 0f;
+					timeSinceLeapLand = 0f;
 				}
 			break;
 		}
