@@ -171,11 +171,11 @@ public class CameraController : MonoBehaviour {
 		cam.orthographicSize = baseZoom - TweeningUtils.EaseQubic(zoomTimer, prevZoomAmount, zoomAmount, zoomTime);
 		
 		// Update camera position
-		Vector3 extraSpin = shaker.Offset + joltOffset + circleOffset;
+		Vector3 extraOffset = shaker.Offset + joltOffset + circleOffset;
 		
 		// Closes FollowSpeed·deltaTime of the gap each frame: 5 at 60 fps moves about 8%. Shake,
 		// jolt and circle shift the aim point, so they are smoothed too.
-		Vector2 newPos = transform.position + (Target.position - (transform.position - (Vector3)FollowOffset - (Vector3)extraSpin)) * FollowSpeed * Time.deltaTime;
+		Vector2 newPos = transform.position + (Target.position - (transform.position - (Vector3)FollowOffset - (Vector3)extraOffset)) * FollowSpeed * Time.deltaTime;
 		
 		transform.position = new Vector3(newPos.x, newPos.y, transform.position.z);
 	}

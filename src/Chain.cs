@@ -268,11 +268,9 @@ public class Chain : MonoBehaviour
         }
         chainLinks.Clear();
         float length = dir.magnitude;
-        // This local hides the field of the same name; it holds the link width, not the total
-        // length.
-        float chainLength = Chain41.GetComponent<SpriteRenderer>().bounds.size.x - ChainLink4Offset;
-        int amountOfBlocks = (int)(length / chainLength) - 1;
-        float xOff = chainLength / 2;
+        float linkLength = Chain41.GetComponent<SpriteRenderer>().bounds.size.x - ChainLink4Offset;
+        int amountOfBlocks = (int)(length / linkLength) - 1;
+        float xOff = linkLength / 2;
         for (int i = 0; i < amountOfBlocks; i++)
         {
             GameObject go = null;
@@ -289,7 +287,7 @@ public class Chain : MonoBehaviour
             go.transform.localScale = Vector3.one;
             go.transform.localPosition = new Vector2(-xOff, 0);
             go.transform.localRotation = Quaternion.identity;
-            xOff += chainLength;
+            xOff += linkLength;
         }
         transform.localScale = new Vector3(-1, 1, 1);
         transform.eulerAngles = new Vector3(0, 0, Vector2.Angle(dir, Vector2.right)

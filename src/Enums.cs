@@ -13,7 +13,7 @@ public enum AttackType {
 	Damaged,
 	Stomp,
 	/// <summary>
-	/// Any seems to stand for no specific attack in combo checks.
+	/// Any stands for no specific attack in combo checks.
 	/// </summary>
 	Any,
 	ChainPull,

@@ -283,7 +283,7 @@ public class Player : MonoBehaviour
       // The count cycles through 0 to 14 and drives the vertical spread of the bullets.
       machineGunBulletCount = (machineGunBulletCount + 1) % BULLET_WRAP;
 
-      Vector3 offset = new Vector3(FaceDir * 1.5f, -0.35f + TweeningUtils.Oscillate(machineGunBulletCount, DAMAGED_KNOCKBACK_TIME, -0.2f, BULLET_WRAP));
+      Vector3 offset = new Vector3(FaceDir * 1.5f, -0.35f + TweeningUtils.Oscillate(machineGunBulletCount, 0.2f, -0.2f, BULLET_WRAP));
 
       GameObject bullet = (GameObject)Instantiate(MachineGunBulletPrefab, transform.position + offset, FaceDir < 0 ? Quaternion.identity : Quaternion.Euler(0, 0, 180));
       bullet.GetComponent<Bullet>().Direction = FaceDir;
@@ -355,7 +355,7 @@ public class Player : MonoBehaviour
 
   private void HitFistUp(Enemy _enemy)
   {
-    _enemy.Damage(new Vector2(FaceDir * 0.2f, 1) * 20, 80, DOUBLE_TAP_TIME);
+    _enemy.Damage(new Vector2(FaceDir * 0.2f, 1) * 20, 80, 0.3f);
     GameStateManager.ComboHit(0.0f, AttackType.Punch);
     AudioManager.PlaySound(PunchAttack.PUNCH_HIT_SOUND.GetRandom(), _enemy.transform.position, 0.4f, false);
     AudioManager.PlaySound("punch_contact_secondary", _enemy.transform.position, 0.4f, false);
@@ -437,7 +437,7 @@ public class Player : MonoBehaviour
     if ((!Input.GetKey(KeyCode.LeftArrow) && !Input.GetKey(KeyCode.RightArrow)) ||
          animController.FacingChanged ||
          usingMachineGun ||
-         Mathf.Abs(physics.Velocity.x) < DAMAGED_KNOCKBACK_TIME)
+         Mathf.Abs(physics.Velocity.x) < 0.2f)
     {
       timeSinceLastStand = 0;
     }
