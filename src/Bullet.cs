@@ -134,7 +134,7 @@ public class Bullet : MonoBehaviour {
         if (HitClips.Length > 0)
         {
             int clipIndex = UnityEngine.Random.Range(0, HitClips.Length);
-            AudioManager.PlaySound(HitClips[clipIndex], (Vector2)transform.position);
+            AudioManager.PlaySound(HitClips[clipIndex], transform.position);
         }
 
         if (JuggleEnemy) {

@@ -128,7 +128,7 @@ public class CameraController : MonoBehaviour {
 		
 		// The angle falls from 360·periods to 0 as the timer runs out; periods 2 gives two full
 		// turns.
-		circleOffset = (Vector2)(Quaternion.Euler(0f, 0f, (circleTimer / circleTime) * 360f * periods) * circleBaseOffset * amount);
+		circleOffset = Quaternion.Euler(0f, 0f, (circleTimer / circleTime) * 360f * periods) * circleBaseOffset * amount;
 		
 		if (circleTimer <= 0f) {
 			circleTimer = 0f;

@@ -25,7 +25,7 @@ public class ChainAttack : Attack {
     }
 
     private void ThrowChain() {
-        var obj = (GameObject)GameObject.Instantiate(player.ChainPrefab, position, Quaternion.identity);
+        var obj = GameObject.Instantiate(player.ChainPrefab, position, Quaternion.identity);
 
         chain = obj.GetComponent<Chain>();
         chain.ChainEndedEvent += OnChainEnd;

@@ -148,7 +148,7 @@ public class Enemy : MonoBehaviour {
 			if (enemy && enemy.Type == Type && coll.gameObject != gameObject && enemy.FaceDir == FaceDir) {
 				
 				
-				Vector2 force = (Vector2)(transform.position - coll.transform.position);
+				Vector2 force = transform.position - coll.transform.position;
 				if (force == Vector2.zero) {
 					force.x = Mathf.Sign(Random.value - 0.5f);
 				}
@@ -177,11 +177,11 @@ public class Enemy : MonoBehaviour {
 	}
 	
 	private void Die (Vector2 _damageDir) {
-		GameObject body = (GameObject)Instantiate(DeadBodyPrefab);
+		GameObject body = Instantiate(DeadBodyPrefab);
 		body.transform.parent = transform.parent;
 		body.transform.position = transform.position;
 		
-		GameObject anim = (GameObject)Instantiate(DeathAnim);
+		GameObject anim = Instantiate(DeathAnim);
 		anim.transform.parent = transform.parent;
 		anim.transform.position = transform.position;
 		// Speed is |dir| clamped to 5, times 5: dir (4,0) launches along (4,1) at 20.

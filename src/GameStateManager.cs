@@ -117,18 +117,16 @@ public class GameStateManager : MonoBehaviour
 
     void UpdateMultipliers()
     {
-        float result;
-
         // Below 0.6 gives 1x, below 0.7 1.1x, below 0.9 1.2x, up to 1 gives 1.3x; all three
         // multipliers move together.
         if (comboValue < .6f)
-            result = ScoreMultiplier = DamageMultiplier = AttackSpeedMultiplier = 1f;
+            ScoreMultiplier = DamageMultiplier = AttackSpeedMultiplier = 1f;
         else if (comboValue < .7f)
-            result = ScoreMultiplier = DamageMultiplier = AttackSpeedMultiplier = 1.10f;
+            ScoreMultiplier = DamageMultiplier = AttackSpeedMultiplier = 1.10f;
         else if (comboValue < .9f)
-            result = ScoreMultiplier = DamageMultiplier = AttackSpeedMultiplier = 1.20f;
+            ScoreMultiplier = DamageMultiplier = AttackSpeedMultiplier = 1.20f;
         else if (comboValue <= 1f)
-            result = ScoreMultiplier = DamageMultiplier = AttackSpeedMultiplier = 1.30f;
+            ScoreMultiplier = DamageMultiplier = AttackSpeedMultiplier = 1.30f;
     }
 
     void Update()

@@ -25,7 +25,7 @@ public class MenuNinjaSpawn : MonoBehaviour
 
     private void SpawnEnemy()
     {
-        GameObject ninja = (GameObject)Instantiate(SpawnPrefabs[Random.Range(0, SpawnPrefabs.Length)], this.transform.position, Quaternion.identity);
+        GameObject ninja = Instantiate(SpawnPrefabs[Random.Range(0, SpawnPrefabs.Length)], this.transform.position, Quaternion.identity);
         Enemy enemy = ninja.GetComponent<Enemy>();
 
         enemy.SetFacing(1);

@@ -30,7 +30,6 @@ public class MissileAttack : Attack
 		float knockbackAmount = physics.IsGrounded ? 2f : 5f;
 		physics.Knockback(new Vector2(-player.FaceDir * 4f, 1.5f) * knockbackAmount * 2f, 0.3f);
 		player.ResetStand();
-		Vector3 missilePositionOffset = new Vector3(player.FaceDir * 1f, 0f);
 		player.SpawnBullet(new Vector2(1f, 0f), player.MissileBullet);
 		camController.Shake(0.5f, 0.15f);
 		AudioManager.PlaySound("missile_fire", position);

@@ -15,7 +15,7 @@ public class MissileTrail : MonoBehaviour {
 		spawnTrailCooldown -= Time.deltaTime;
 		// At most one trail per frame; integer Random.Range gives 0 to 359 degrees.
 		if (spawnTrailCooldown < 0f) {
-			GameObject trail = (GameObject)Instantiate(TrailPrefab, transform.position, Quaternion.Euler(0f, 0f, Random.Range(0, 360)));
+			Instantiate(TrailPrefab, transform.position, Quaternion.Euler(0f, 0f, Random.Range(0, 360)));
 			spawnTrailCooldown = TrailCooldown;
 		}
 	}

@@ -19,7 +19,7 @@ public class Parallax : MonoBehaviour
     {
         lastCamPos = camPos;
         camPos = CameraFollow.gameObject.transform.position;
-        Vector3 offset = (Vector3)(camPos - lastCamPos);
+        Vector3 offset = camPos - lastCamPos;
         // Vertical motion is halved; a negative Depth moves against the camera.
         offset.y *= 0.5f;
         offset.z = 0;

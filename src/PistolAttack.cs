@@ -109,7 +109,7 @@ public class PistolAttack : Attack
 		
 		// Saved before the shift so the end handler can undo it exactly.
 		oldCamOffset = camController.FollowOffset;
-		camController.FollowOffset += (float)player.FaceDir * Vector2.right * 2f;
+		camController.FollowOffset += player.FaceDir * Vector2.right * 2f;
 		camController.Zoom(0.5f, 0.4f);
 		canActivate = false;
 		

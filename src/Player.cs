@@ -121,7 +121,7 @@ public class Player : MonoBehaviour
   public void SpawnBullet(Vector2 _offset, GameObject _obj)
   {
     _offset.x *= FaceDir;
-    GameObject bullet = (GameObject)Instantiate(_obj, transform.position + (Vector3)_offset, FaceDir < 0 ? Quaternion.identity : Quaternion.Euler(0, 0, 180));
+    GameObject bullet = Instantiate(_obj, transform.position + (Vector3)_offset, FaceDir < 0 ? Quaternion.identity : Quaternion.Euler(0, 0, 180));
     bullet.GetComponent<Bullet>().Direction = FaceDir;
     bullet.GetComponent<Bullet>().GameState = GameStateManager;
     bullet.GetComponent<Bullet>().Player = this;
@@ -285,7 +285,7 @@ public class Player : MonoBehaviour
 
       Vector3 offset = new Vector3(FaceDir * 1.5f, -0.35f + TweeningUtils.Oscillate(machineGunBulletCount, 0.2f, -0.2f, BULLET_WRAP));
 
-      GameObject bullet = (GameObject)Instantiate(MachineGunBulletPrefab, transform.position + offset, FaceDir < 0 ? Quaternion.identity : Quaternion.Euler(0, 0, 180));
+      GameObject bullet = Instantiate(MachineGunBulletPrefab, transform.position + offset, FaceDir < 0 ? Quaternion.identity : Quaternion.Euler(0, 0, 180));
       bullet.GetComponent<Bullet>().Direction = FaceDir;
       // The bullet speed includes the player's horizontal speed, so bullets still pull ahead while
       // running.

@@ -22,7 +22,7 @@ public class ScoreTable : MonoBehaviour {
     }
 
     public void AddScore(string _name, int _score, bool _isCurrent) {
-        GameObject row = (GameObject)Instantiate(ScoreRowPrefab);
+        GameObject row = Instantiate(ScoreRowPrefab);
         row.transform.parent = transform;
         // Assigning parent keeps the world transform, so local position and scale are reset to fit
         // the table.

@@ -106,7 +106,7 @@ public class SwordAttack : Attack
 	void HitSwordForward1(Enemy _enemy)
 	{
 		Vector2 dir = (Vector2)position + new Vector2(player.FaceDir, 0f) - (Vector2)_enemy.transform.position;
-		_enemy.Damage((player.FaceDir * Vector2.right + Vector2.up * 2f + dir.normalized) * 4f, SWORD_HIT_DAMAGE, (float)player.FaceDir * Vector2.right, 0.1f);
+		_enemy.Damage((player.FaceDir * Vector2.right + Vector2.up * 2f + dir.normalized) * 4f, SWORD_HIT_DAMAGE, player.FaceDir * Vector2.right, 0.1f);
 
 		if (!physics.IsGrounded)
 			_enemy.GiveFloat(55f, 0.5f);
@@ -124,7 +124,7 @@ public class SwordAttack : Attack
 		Vector2 dir = (Vector2)position + new Vector2(player.FaceDir, 0f) - (Vector2)_enemy.transform.position;
 		// Horizontal push is against facing, unlike the first forward hit, while the hit direction
 		// still follows facing.
-		_enemy.Damage((-player.FaceDir * Vector2.right + Vector2.up * 2f + dir.normalized) * 4f, SWORD_HIT_DAMAGE, (float)player.FaceDir * Vector2.right, 0.1f);
+		_enemy.Damage((-player.FaceDir * Vector2.right + Vector2.up * 2f + dir.normalized) * 4f, SWORD_HIT_DAMAGE, player.FaceDir * Vector2.right, 0.1f);
 
 		if (!physics.IsGrounded)
 			_enemy.GiveFloat(55f, 0.5f);

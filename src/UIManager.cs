@@ -99,11 +99,11 @@ public class UIManager : MonoBehaviour {
 		Transform vAnchor = null;
 		switch (_type) {
 		case AnnouncerTyp.Time:
-			vObj = Instantiate(AnnouncerLabelPrefab) as GameObject;
+			vObj = Instantiate(AnnouncerLabelPrefab);
 			vAnchor = AnnouncerAnchor;
 			break;
 		case AnnouncerTyp.Combo:
-			vObj = Instantiate(ComboAnnouncerLabelPrefab) as GameObject;
+			vObj = Instantiate(ComboAnnouncerLabelPrefab);
 			vAnchor = ComboAnnouncerAnchor;
 			break;
 		}

@@ -38,7 +38,7 @@ public class WaveSpawner : MonoBehaviour {
 		}
 
 		// Jitters up to 3 units around the spawn point so enemies from one point spread out.
-		GameObject obj = Instantiate(EnemyPrefabs[index], _pos + Random.insideUnitCircle * 3f, Quaternion.identity) as GameObject;
+		GameObject obj = Instantiate(EnemyPrefabs[index], _pos + Random.insideUnitCircle * 3f, Quaternion.identity);
 		Enemy enemy = obj.GetComponent<Enemy>();
 		enemy.SetFacing(1);
 		enemy.GoMove();
