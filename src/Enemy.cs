@@ -212,7 +212,7 @@ public class Enemy : MonoBehaviour {
 			player = playerObj.GetComponent<Player>();
 		}
 		
-		GameObject worldObj = GameObject.FindGameObjectWithTag("World");
+		GameObject worldObj = GameObject.FindGameObjectWithTag(Constants.WORLD_TAG);
 		
 		if (worldObj) {
 			gameState = worldObj.GetComponent<GameStateManager>();

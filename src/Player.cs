@@ -358,7 +358,7 @@ public class Player : MonoBehaviour
     _enemy.Damage(new Vector2(FaceDir * 0.2f, 1) * 20, 80, 0.3f);
     GameStateManager.ComboHit(0.0f, AttackType.Punch);
     AudioManager.PlaySound(PunchAttack.PUNCH_HIT_SOUND.GetRandom(), _enemy.transform.position, 0.4f, false);
-    AudioManager.PlaySound("punch_contact_secondary", _enemy.transform.position, 0.4f, false);
+    AudioManager.PlaySound(PunchAttack.PUNCH_HIT_SECONDARY, _enemy.transform.position, 0.4f, false);
   }
   #endregion
 

@@ -24,10 +24,10 @@ public class Tile : MonoBehaviour {
 	private void Update () {
 		// Runs in edit mode: re-parents under the World-tagged object and registers when parent or
 		// World is missing.
-		if (transform.parent == null || world == null || transform.parent.tag != "World") {
+		if (transform.parent == null || world == null || transform.parent.tag != Constants.WORLD_TAG) {
 			GameObject parent = null;
-			if (transform.parent == null || transform.parent.tag != "World") {
-				parent = GameObject.FindGameObjectWithTag("World");
+			if (transform.parent == null || transform.parent.tag != Constants.WORLD_TAG) {
+				parent = GameObject.FindGameObjectWithTag(Constants.WORLD_TAG);
 			} else {
 				parent = transform.parent.gameObject;
 			}

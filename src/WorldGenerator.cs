@@ -41,7 +41,7 @@ public class WorldGenerator : MonoBehaviour {
 
 			// Takes the tagged World not yet in activeWorlds as the segment just loaded, whatever the
 			// order FindGameObjectsWithTag returns.
-			GameObject[] worlds = GameObject.FindGameObjectsWithTag("World");
+			GameObject[] worlds = GameObject.FindGameObjectsWithTag(Constants.WORLD_TAG);
 			World newAdded = worlds.Select(w => w.GetComponent<World>()).Last(w => w && !activeWorlds.Contains(w));
 			if (activeWorlds.Count > 0) {
 				// Shifts the new segment so its left edge meets the previous right edge; Position
