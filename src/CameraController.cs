@@ -175,7 +175,7 @@ public class CameraController : MonoBehaviour {
 		
 		// Closes FollowSpeed·deltaTime of the gap each frame: 5 at 60 fps moves about 8%. Shake,
 		// jolt and circle shift the aim point, so they are smoothed too.
-		Vector2 newPos = transform.position + (Target.position - (transform.position - (Vector3)FollowOffset - (Vector3)extraOffset)) * FollowSpeed * Time.deltaTime;
+		Vector2 newPos = transform.position + (Target.position - (transform.position - (Vector3)FollowOffset - extraOffset)) * FollowSpeed * Time.deltaTime;
 		
 		transform.position = new Vector3(newPos.x, newPos.y, transform.position.z);
 	}
